@@ -1,0 +1,65 @@
+// Plain stand-in for the Unity engine: its input, scene, rendering and TextMeshPro packages.
+using System.Collections.Generic;
+
+namespace UnityEngine.InputSystem
+{
+    public static class InputSystem
+    {
+        public static InputActionAsset actions { get; internal set; } = new InputActionAsset();
+    }
+
+    public class InputActionAsset
+    {
+        readonly Dictionary<string, InputAction> found = new Dictionary<string, InputAction>();
+
+        /// <summary>The action of that name, made when first asked for.</summary>
+        public InputAction FindAction(string actionNameOrId) =>
+            found.TryGetValue(actionNameOrId, out var action) ? action : found[actionNameOrId] = new InputAction();
+    }
+
+    /// <summary>Its value is what the host's keys set for the frame.</summary>
+    public class InputAction
+    {
+        float value;
+
+        public TValue ReadValue<TValue>() where TValue : struct => (TValue)(object)value;
+
+        public void Set(float value) => this.value = value;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    /// <summary>Only records the scene asked for; no other scene is part of this code.</summary>
+    public static class SceneManager
+    {
+        internal static string active = "";
+
+        public static void LoadScene(string sceneName) => active = sceneName;
+
+        public static Scene GetActiveScene() => new Scene { name = active };
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    /// <summary>WealthTracker names this namespace; nothing here is called.</summary>
+    public enum ShadowCastingMode
+    {
+        Off,
+        On
+    }
+}
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : UnityEngine.Behaviour
+    {
+        public string text;
+    }
+}
