@@ -7,270 +7,268 @@ using System.Reflection;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+/// <summary>The host's side: every GameObject of the scene and one frame at a time.</summary>
+public static class Engine
 {
-    /// <summary>The host's side: every GameObject of the scene and one frame at a time.</summary>
-    public static class Engine
+    public static readonly List<GameObject> objects = new();
+    static readonly HashSet<MonoBehaviour> started = new();
+    internal static readonly List<(MonoBehaviour behaviour, string method, double next, float rate)> invokes = new();
+    static int frames;
+
+    internal static double now => frames * 0.02;
+
+    public static void Reset()
     {
-        public static readonly List<GameObject> objects = new List<GameObject>();
-        static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
-        internal static readonly List<(MonoBehaviour behaviour, string method, double next, float rate)> invokes =
-            new List<(MonoBehaviour, string, double, float)>();
-        static int frames;
+        objects.Clear();
+        started.Clear();
+        invokes.Clear();
+        frames = 0;
+        InputSystem.InputSystem.actions = new();
+        SceneManager.active = "";
+    }
 
-        internal static double now => frames * 0.02;
-
-        public static void Reset()
+    /// <summary>Start for new scripts, FixedUpdate, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
+    public static void Frame()
+    {
+        foreach (var body in objects.SelectMany(o => o.components).OfType<Rigidbody>())
         {
-            objects.Clear();
-            started.Clear();
-            invokes.Clear();
-            frames = 0;
-            InputSystem.InputSystem.actions = new InputActionAsset();
-            SceneManager.active = "";
+            body.force = Vector3.zero;
         }
-
-        /// <summary>Start for new scripts, FixedUpdate, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
-        public static void Frame()
+        Each("Start", started.Add);
+        Each("FixedUpdate", started.Contains);
+        Each("Update", started.Contains);
+        for (int i = 0; i < invokes.Count; i++)
         {
-            foreach (var body in objects.SelectMany(o => o.components).OfType<Rigidbody>())
+            var (behaviour, method, next, rate) = invokes[i];
+            if (now + 1e-6 >= next)
             {
-                body.force = Vector3.zero;
-            }
-            Each("Start", started.Add);
-            Each("FixedUpdate", started.Contains);
-            Each("Update", started.Contains);
-            for (int i = 0; i < invokes.Count; i++)
-            {
-                var (behaviour, method, next, rate) = invokes[i];
-                if (now + 1e-6 >= next)
-                {
-                    invokes[i] = (behaviour, method, next + rate, rate);
-                    Call(behaviour, method, null);
-                }
-            }
-            frames++;
-        }
-
-        static void Each(string method, Func<MonoBehaviour, bool> when)
-        {
-            var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>();
-            foreach (var behaviour in live.ToList())
-            {
-                if (behaviour.gameObject.activeInHierarchy && when(behaviour))
-                {
-                    Call(behaviour, method, null);
-                }
+                invokes[i] = (behaviour, method, next + rate, rate);
+                Call(behaviour, method, null);
             }
         }
+        frames++;
+    }
 
-        internal static void Call(MonoBehaviour behaviour, string method, object value)
+    static void Each(string method, Func<MonoBehaviour, bool> when)
+    {
+        var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>();
+        foreach (var behaviour in live.ToList())
         {
-            var found = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            found?.Invoke(behaviour, found.GetParameters().Length == 0 ? null : new[] { value });
+            if (behaviour.gameObject.activeInHierarchy && when(behaviour))
+            {
+                Call(behaviour, method, null);
+            }
         }
     }
 
-    public static class Time
+    internal static void Call(MonoBehaviour behaviour, string method, object value)
     {
-        public static float time => (float)Engine.now;
-        public static float deltaTime => 0.02f;
+        var found = behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        found?.Invoke(behaviour, found.GetParameters().Length == 0 ? null : new[] { value });
     }
+}
 
-    public class Object
+public static class Time
+{
+    public static float time => (float)Engine.now;
+    public static float deltaTime => 0.02f;
+}
+
+public class Object
+{
+    public string name;
+
+    /// <summary>Copies the hierarchy and its components; references inside it point at the copies.</summary>
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
-        public string name;
-
-        /// <summary>Copies the hierarchy and its components; references inside it point at the copies.</summary>
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        var map = new Dictionary<Object, Object>();
+        var source = original as GameObject ?? ((Component)(Object)original).gameObject;
+        var copy = Copy(source, null, map);
+        foreach (var component in map.Values.OfType<Component>().Where(c => !(c is Transform)))
         {
-            var map = new Dictionary<Object, Object>();
-            var source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            var copy = Copy(source, null, map);
-            foreach (var component in map.Values.OfType<Component>().Where(c => !(c is Transform)))
+            for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
             {
-                for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        field.SetValue(component, Remap(field.GetValue(component), map));
-                    }
+                    field.SetValue(component, Remap(field.GetValue(component), map));
                 }
             }
-            copy.name = source.name + "(Clone)";
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
-            return (T)map[original];
         }
+        copy.name = source.name + "(Clone)";
+        copy.transform.position = position;
+        copy.transform.rotation = rotation;
+        return (T)map[original];
+    }
 
-        static GameObject Copy(GameObject source, Transform parent, Dictionary<Object, Object> map)
+    static GameObject Copy(GameObject source, Transform parent, Dictionary<Object, Object> map)
+    {
+        var copy = new GameObject(source.name) { layer = source.layer, tag = source.tag };
+        copy.SetActive(source.activeSelf);
+        copy.transform.SetParent(parent, false);
+        copy.transform.localPosition = source.transform.localPosition;
+        copy.transform.localRotation = source.transform.localRotation;
+        copy.transform.localScale = source.transform.localScale;
+        map[source] = copy;
+        map[source.transform] = copy.transform;
+        foreach (var component in source.components.Where(c => !(c is Transform)))
         {
-            var copy = new GameObject(source.name) { layer = source.layer, tag = source.tag };
-            copy.SetActive(source.activeSelf);
-            copy.transform.SetParent(parent, false);
-            copy.transform.localPosition = source.transform.localPosition;
-            copy.transform.localRotation = source.transform.localRotation;
-            copy.transform.localScale = source.transform.localScale;
-            map[source] = copy;
-            map[source.transform] = copy.transform;
-            foreach (var component in source.components.Where(c => !(c is Transform)))
+            var clone = (Component)component.MemberwiseClone();
+            clone.gameObject = copy;
+            copy.components.Add(clone);
+            map[component] = clone;
+        }
+        foreach (var child in source.transform.children)
+        {
+            Copy(child.gameObject, copy.transform, map);
+        }
+        return copy;
+    }
+
+    static object Remap(object value, Dictionary<Object, Object> map)
+    {
+        if (value is Object original)
+        {
+            return map.GetValueOrDefault(original, original);
+        }
+        if (value is Array array)
+        {
+            var copy = (Array)array.Clone();
+            for (int i = 0; i < copy.Length; i++)
             {
-                var clone = (Component)component.MemberwiseClone();
-                clone.gameObject = copy;
-                copy.components.Add(clone);
-                map[component] = clone;
-            }
-            foreach (var child in source.transform.children)
-            {
-                Copy(child.gameObject, copy.transform, map);
+                copy.SetValue(Remap(array.GetValue(i), map), i);
             }
             return copy;
         }
-
-        static object Remap(object value, Dictionary<Object, Object> map)
+        if (value is IList list)
         {
-            if (value is Object original)
+            var copy = (IList)Activator.CreateInstance(list.GetType());
+            foreach (var item in list)
             {
-                return map.GetValueOrDefault(original, original);
+                copy.Add(Remap(item, map));
             }
-            if (value is Array array)
-            {
-                var copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++)
-                {
-                    copy.SetValue(Remap(array.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value is IList list)
-            {
-                var copy = (IList)Activator.CreateInstance(list.GetType());
-                foreach (var item in list)
-                {
-                    copy.Add(Remap(item, map));
-                }
-                return copy;
-            }
-            return value;
+            return copy;
         }
+        return value;
+    }
 
-        /// <summary>Takes a GameObject and its children out of the scene.</summary>
-        public static void Destroy(Object obj)
+    /// <summary>Takes a GameObject and its children out of the scene.</summary>
+    public static void Destroy(Object obj)
+    {
+        if (obj is GameObject gameObject)
         {
-            if (obj is GameObject gameObject)
-            {
-                gameObject.transform.SetParent(null, true);
-                Remove(gameObject);
-            }
-        }
-
-        static void Remove(GameObject gameObject)
-        {
-            Engine.objects.Remove(gameObject);
-            foreach (var child in gameObject.transform.children)
-            {
-                Remove(child.gameObject);
-            }
+            gameObject.transform.SetParent(null, true);
+            Remove(gameObject);
         }
     }
 
-    public class ScriptableObject : Object
+    static void Remove(GameObject gameObject)
     {
-    }
-
-    public class GameObject : Object
-    {
-        internal readonly List<Component> components = new List<Component>();
-        public int layer;
-        public string tag = "Untagged";
-
-        public GameObject(string name)
+        Engine.objects.Remove(gameObject);
+        foreach (var child in gameObject.transform.children)
         {
-            this.name = name;
-            transform = AddComponent<Transform>();
-            Engine.objects.Add(this);
-        }
-
-        public Transform transform { get; }
-        public bool activeSelf { get; private set; } = true;
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public void SetActive(bool value) => activeSelf = value;
-
-        public bool CompareTag(string tag) => this.tag == tag;
-
-        public T AddComponent<T>() where T : Component, new()
-        {
-            var component = new T { gameObject = this };
-            components.Add(component);
-            return component;
-        }
-
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
-        /// <summary>Calls the method of that name, private too, on every script of this object.</summary>
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
-            {
-                Engine.Call(behaviour, methodName, value);
-            }
+            Remove(child.gameObject);
         }
     }
+}
 
-    public class Component : Object
+public class ScriptableObject : Object
+{
+}
+
+public class GameObject : Object
+{
+    internal readonly List<Component> components = new();
+    public int layer;
+    public string tag = "Untagged";
+
+    public GameObject(string name)
     {
-        public GameObject gameObject { get; internal set; }
-        public Transform transform => gameObject.transform;
-
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+        this.name = name;
+        transform = AddComponent<Transform>();
+        Engine.objects.Add(this);
     }
 
-    public class Behaviour : Component
+    public Transform transform { get; }
+    public bool activeSelf { get; private set; } = true;
+    public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+    public void SetActive(bool value) => activeSelf = value;
+
+    public bool CompareTag(string tag) => this.tag == tag;
+
+    public T AddComponent<T>() where T : Component, new()
     {
+        var component = new T { gameObject = this };
+        components.Add(component);
+        return component;
     }
 
-    public class MonoBehaviour : Behaviour
+    public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+    /// <summary>Calls the method of that name, private too, on every script of this object.</summary>
+    public void SendMessage(string methodName, object value)
     {
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.invokes.Add((this, methodName, Engine.now + time, repeatRate));
-    }
-
-    /// <summary>Position adds the parent's position; rotation multiplies the parent's rotation.</summary>
-    public class Transform : Component
-    {
-        internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = new Vector3(1, 1, 1);
-
-        public Transform parent { get; private set; }
-
-        public Vector3 position
+        foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
         {
-            get => parent == null ? localPosition : parent.position + localPosition;
-            set => localPosition = parent == null ? value : value - parent.position;
+            Engine.Call(behaviour, methodName, value);
         }
+    }
+}
 
-        public Quaternion rotation
+public class Component : Object
+{
+    public GameObject gameObject { get; internal set; }
+    public Transform transform => gameObject.transform;
+
+    public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+}
+
+public class Behaviour : Component
+{
+}
+
+public class MonoBehaviour : Behaviour
+{
+    public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+        Engine.invokes.Add((this, methodName, Engine.now + time, repeatRate));
+}
+
+/// <summary>Position adds the parent's position; rotation multiplies the parent's rotation.</summary>
+public class Transform : Component
+{
+    internal readonly List<Transform> children = new();
+    public Vector3 localPosition;
+    public Quaternion localRotation = Quaternion.identity;
+    public Vector3 localScale = new(1, 1, 1);
+
+    public Transform parent { get; private set; }
+
+    public Vector3 position
+    {
+        get => parent == null ? localPosition : parent.position + localPosition;
+        set => localPosition = parent == null ? value : value - parent.position;
+    }
+
+    public Quaternion rotation
+    {
+        get => parent == null ? localRotation : parent.rotation * localRotation;
+        set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
+    }
+
+    public Vector3 up => rotation * Vector3.up;
+
+    public void SetParent(Transform parent, bool worldPositionStays)
+    {
+        var (worldPosition, worldRotation) = (position, rotation);
+        this.parent?.children.Remove(this);
+        this.parent = parent;
+        parent?.children.Add(this);
+        if (worldPositionStays)
         {
-            get => parent == null ? localRotation : parent.rotation * localRotation;
-            set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
-        }
-
-        public Vector3 up => rotation * Vector3.up;
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            var (worldPosition, worldRotation) = (position, rotation);
-            this.parent?.children.Remove(this);
-            this.parent = parent;
-            parent?.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = worldPosition;
-                rotation = worldRotation;
-            }
+            position = worldPosition;
+            rotation = worldRotation;
         }
     }
 }

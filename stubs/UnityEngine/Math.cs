@@ -3,107 +3,106 @@ using System;
 using System.Globalization;
 using Numerics = System.Numerics;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public struct Vector3
 {
-    public struct Vector3
+    public float x, y, z;
+
+    public Vector3(float x, float y, float z)
     {
-        public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
-
-        public static Vector3 zero => new Vector3(0, 0, 0);
-        public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 up => new Vector3(0, 1, 0);
-
-        public float this[int index] => index == 0 ? x : index == 1 ? y : z;
-
-        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+        this.x = x;
+        this.y = y;
+        this.z = z;
     }
 
-    /// <summary>Unity's Euler order (z, then x, then y), in degrees, over System.Numerics.</summary>
-    public struct Quaternion
+    public static Vector3 zero => new(0, 0, 0);
+    public static Vector3 right => new(1, 0, 0);
+    public static Vector3 up => new(0, 1, 0);
+
+    public float this[int index] => index == 0 ? x : index == 1 ? y : z;
+
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
+    public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
+    public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+
+    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+}
+
+/// <summary>Unity's Euler order (z, then x, then y), in degrees, over System.Numerics.</summary>
+public struct Quaternion
+{
+    const float Radians = MathF.PI / 180;
+    readonly Numerics.Quaternion q;
+
+    Quaternion(Numerics.Quaternion q) => this.q = q;
+
+    public static Quaternion identity => new(Numerics.Quaternion.Identity);
+
+    public static Quaternion Euler(float x, float y, float z) =>
+        new Quaternion(Numerics.Quaternion.CreateFromYawPitchRoll(y * Radians, x * Radians, z * Radians));
+
+    public static Quaternion AngleAxis(float angle, Vector3 axis) =>
+        new Quaternion(Numerics.Quaternion.CreateFromAxisAngle(new Numerics.Vector3(axis.x, axis.y, axis.z), angle * Radians));
+
+    public static Quaternion Inverse(Quaternion rotation) => new(Numerics.Quaternion.Inverse(rotation.q));
+
+    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) =>
+        new Quaternion(Numerics.Quaternion.Lerp(a.q, b.q, Mathf.Clamp(t, 0, 1)));
+
+    public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
+
+    public static Vector3 operator *(Quaternion rotation, Vector3 point)
     {
-        const float Radians = MathF.PI / 180;
-        readonly Numerics.Quaternion q;
-
-        Quaternion(Numerics.Quaternion q) => this.q = q;
-
-        public static Quaternion identity => new Quaternion(Numerics.Quaternion.Identity);
-
-        public static Quaternion Euler(float x, float y, float z) =>
-            new Quaternion(Numerics.Quaternion.CreateFromYawPitchRoll(y * Radians, x * Radians, z * Radians));
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis) =>
-            new Quaternion(Numerics.Quaternion.CreateFromAxisAngle(new Numerics.Vector3(axis.x, axis.y, axis.z), angle * Radians));
-
-        public static Quaternion Inverse(Quaternion rotation) => new Quaternion(Numerics.Quaternion.Inverse(rotation.q));
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) =>
-            new Quaternion(Numerics.Quaternion.Lerp(a.q, b.q, Mathf.Clamp(t, 0, 1)));
-
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(a.q * b.q);
-
-        public static Vector3 operator *(Quaternion rotation, Vector3 point)
-        {
-            var v = Numerics.Vector3.Transform(new Numerics.Vector3(point.x, point.y, point.z), rotation.q);
-            return new Vector3(v.X, v.Y, v.Z);
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float x = MathF.Asin(Math.Clamp(2 * (q.W * q.X - q.Y * q.Z), -1, 1));
-                float y = MathF.Atan2(2 * (q.W * q.Y + q.X * q.Z), 1 - 2 * (q.X * q.X + q.Y * q.Y));
-                float z = MathF.Atan2(2 * (q.W * q.Z + q.X * q.Y), 1 - 2 * (q.X * q.X + q.Z * q.Z));
-                return new Vector3(Degrees(x), Degrees(y), Degrees(z));
-            }
-        }
-
-        static float Degrees(float radians) => (radians / Radians + 360) % 360;
+        var v = Numerics.Vector3.Transform(new Numerics.Vector3(point.x, point.y, point.z), rotation.q);
+        return new(v.X, v.Y, v.Z);
     }
 
-    public struct Color
+    public Vector3 eulerAngles
     {
-        public float r, g, b, a;
-
-        public Color(float r, float g, float b, float a)
+        get
         {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
+            float x = MathF.Asin(Math.Clamp(2 * (q.W * q.X - q.Y * q.Z), -1, 1));
+            float y = MathF.Atan2(2 * (q.W * q.Y + q.X * q.Z), 1 - 2 * (q.X * q.X + q.Y * q.Y));
+            float z = MathF.Atan2(2 * (q.W * q.Z + q.X * q.Y), 1 - 2 * (q.X * q.X + q.Z * q.Z));
+            return new(Degrees(x), Degrees(y), Degrees(z));
         }
     }
 
-    public static class Mathf
+    static float Degrees(float radians) => (radians / Radians + 360) % 360;
+}
+
+public struct Color
+{
+    public float r, g, b, a;
+
+    public Color(float r, float g, float b, float a)
     {
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
+        this.r = r;
+        this.g = g;
+        this.b = b;
+        this.a = a;
     }
+}
 
-    public static class Random
-    {
-        static System.Random generator = new System.Random();
+public static class Mathf
+{
+    public static int RoundToInt(float f) => (int)Math.Round(f);
+    public static float Abs(float f) => Math.Abs(f);
+    public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
+}
 
-        public static void InitState(int seed) => generator = new System.Random(seed);
+public static class Random
+{
+    static System.Random generator = new System.Random();
 
-        /// <summary>The max is left out; min when the range is empty.</summary>
-        public static int Range(int minInclusive, int maxExclusive) =>
-            maxExclusive <= minInclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
+    public static void InitState(int seed) => generator = new System.Random(seed);
 
-        public static float Range(float minInclusive, float maxInclusive) =>
-            minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
-    }
+    /// <summary>The max is left out; min when the range is empty.</summary>
+    public static int Range(int minInclusive, int maxExclusive) =>
+        maxExclusive <= minInclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
+
+    public static float Range(float minInclusive, float maxInclusive) =>
+        minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
 }

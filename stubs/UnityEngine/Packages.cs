@@ -5,12 +5,12 @@ namespace UnityEngine.InputSystem
 {
     public static class InputSystem
     {
-        public static InputActionAsset actions { get; internal set; } = new InputActionAsset();
+        public static InputActionAsset actions { get; internal set; } = new();
     }
 
     public class InputActionAsset
     {
-        readonly Dictionary<string, InputAction> found = new Dictionary<string, InputAction>();
+        readonly Dictionary<string, InputAction> found = new();
 
         /// <summary>The action of that name, made when first asked for.</summary>
         public InputAction FindAction(string actionNameOrId) =>
