@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
-/// <summary>The host's side: every GameObject of the scene and one frame at a time.</summary>
+/// <summary>The host's side: every GameObject of the scene, and one frame at a time.</summary>
 public static class Engine
 {
     public static readonly List<GameObject> objects = new();
@@ -32,10 +32,7 @@ public static class Engine
     /// <summary>Start for new scripts, FixedUpdate, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
     public static void Frame()
     {
-        foreach (var body in objects.SelectMany(o => o.components).OfType<Rigidbody>())
-        {
-            body.force = Vector3.zero;
-        }
+        objects.SelectMany(o => o.components).OfType<Rigidbody>().ToList().ForEach(body => body.force = Vector3.zero);
         Each("Start", started.Add);
         Each("FixedUpdate", started.Contains);
         Each("Update", started.Contains);
@@ -53,8 +50,7 @@ public static class Engine
 
     static void Each(string method, Func<MonoBehaviour, bool> when)
     {
-        var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>();
-        foreach (var behaviour in live.ToList())
+        foreach (var behaviour in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList())
         {
             if (behaviour.gameObject.activeInHierarchy && when(behaviour))
             {
@@ -86,7 +82,7 @@ public class Object
         var map = new Dictionary<Object, Object>();
         var source = original as GameObject ?? ((Component)(Object)original).gameObject;
         var copy = Copy(source, null, map);
-        foreach (var component in map.Values.OfType<Component>().Where(c => !(c is Transform)))
+        foreach (var component in map.Values.OfType<Component>().Where(c => c is not Transform))
         {
             for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
             {
@@ -107,22 +103,18 @@ public class Object
         var copy = new GameObject(source.name) { layer = source.layer, tag = source.tag };
         copy.SetActive(source.activeSelf);
         copy.transform.SetParent(parent, false);
-        copy.transform.localPosition = source.transform.localPosition;
-        copy.transform.localRotation = source.transform.localRotation;
-        copy.transform.localScale = source.transform.localScale;
+        (copy.transform.localPosition, copy.transform.localRotation, copy.transform.localScale) =
+            (source.transform.localPosition, source.transform.localRotation, source.transform.localScale);
         map[source] = copy;
         map[source.transform] = copy.transform;
-        foreach (var component in source.components.Where(c => !(c is Transform)))
+        foreach (var component in source.components.Where(c => c is not Transform))
         {
             var clone = (Component)component.MemberwiseClone();
             clone.gameObject = copy;
             copy.components.Add(clone);
             map[component] = clone;
         }
-        foreach (var child in source.transform.children)
-        {
-            Copy(child.gameObject, copy.transform, map);
-        }
+        source.transform.children.ForEach(child => Copy(child.gameObject, copy.transform, map));
         return copy;
     }
 
@@ -132,25 +124,16 @@ public class Object
         {
             return map.GetValueOrDefault(original, original);
         }
-        if (value is Array array)
+        if (value is not IList list)
         {
-            var copy = (Array)array.Clone();
-            for (int i = 0; i < copy.Length; i++)
-            {
-                copy.SetValue(Remap(array.GetValue(i), map), i);
-            }
-            return copy;
+            return value;
         }
-        if (value is IList list)
+        var copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType(), list);
+        for (int i = 0; i < list.Count; i++)
         {
-            var copy = (IList)Activator.CreateInstance(list.GetType());
-            foreach (var item in list)
-            {
-                copy.Add(Remap(item, map));
-            }
-            return copy;
+            copy[i] = Remap(list[i], map);
         }
-        return value;
+        return copy;
     }
 
     /// <summary>Takes a GameObject and its children out of the scene.</summary>
@@ -166,10 +149,7 @@ public class Object
     static void Remove(GameObject gameObject)
     {
         Engine.objects.Remove(gameObject);
-        foreach (var child in gameObject.transform.children)
-        {
-            Remove(child.gameObject);
-        }
+        gameObject.transform.children.ForEach(child => Remove(child.gameObject));
     }
 }
 
@@ -192,7 +172,7 @@ public class GameObject : Object
 
     public Transform transform { get; }
     public bool activeSelf { get; private set; } = true;
-    public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+    public bool activeInHierarchy => activeSelf && (transform.parent?.gameObject.activeInHierarchy ?? true);
 
     public void SetActive(bool value) => activeSelf = value;
 
@@ -208,13 +188,8 @@ public class GameObject : Object
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
     /// <summary>Calls the method of that name, private too, on every script of this object.</summary>
-    public void SendMessage(string methodName, object value)
-    {
-        foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
-        {
-            Engine.Call(behaviour, methodName, value);
-        }
-    }
+    public void SendMessage(string methodName, object value) =>
+        components.OfType<MonoBehaviour>().ToList().ForEach(behaviour => Engine.Call(behaviour, methodName, value));
 }
 
 public class Component : Object
@@ -267,8 +242,7 @@ public class Transform : Component
         parent?.children.Add(this);
         if (worldPositionStays)
         {
-            position = worldPosition;
-            rotation = worldRotation;
+            (position, rotation) = (worldPosition, worldRotation);
         }
     }
 }

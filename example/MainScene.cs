@@ -1,0 +1,237 @@
+// The console host, Unity's part: the game's Main scene built in code, as the scene loader
+// would, and the typed words turned into input and the contacts that physics would report.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+
+public class MainScene
+{
+    public readonly GameObject player, model, carriedSack, sack, signpost, infoPanel, gameOverPanel, trigger, prefabs;
+    public readonly List<GameObject> balloons = new(), strings = new();
+    public readonly TextMeshProUGUI wealthText, depthText, infoText;
+    public readonly CanvasGroup prompt;
+    public readonly AudioSource music;
+
+    public MainScene()
+    {
+        Engine.Reset();
+        music = Make("Background Music").AddComponent<AudioSource>();
+        music.clip = Clip("Theme", 180);
+        music.Play();
+        var sfx = Make("Sound Effects").AddComponent<AudioSource>();
+        var canvas = Make("Canvas");
+        wealthText = Text("Wealth Value", canvas);
+        depthText = Text("Depth Value", canvas);
+        infoPanel = Make("Info Panel", canvas);
+        infoPanel.SetActive(false);
+        infoText = Text("Info Text", infoPanel);
+        gameOverPanel = Make("Game Over Panel", canvas);
+        gameOverPanel.SetActive(false);
+        prompt = Make("Continue Text", gameOverPanel).AddComponent<CanvasGroup>();
+        prompt.alpha = 0;
+        Set(Make("Application Manager").AddComponent<ApplicationManager>(), ("continueTextGameOver", prompt));
+
+        Box("Intro Platform", null, new(0, -0.5f, 0), new(10, 1, 1)).layer = LayerMask.NameToLayer("Platform - Intro");
+        sack = Box("Sack", null, new(2, 0.5f, 0), new(1, 1, 1));
+        signpost = Box("Signpost", null, new(-3, 1, 0), new(1, 2, 1));
+        Set(signpost.AddComponent<SignpostController>(), ("infoPanel", infoPanel), ("infoText", infoText), ("info", "Every landing pops a balloon."));
+        trigger = Box("PCG Trigger", null, new(0, -6, 0), new(10, 1, 1));
+        trigger.tag = "PCG_Collider";
+
+        // The prefabs, kept under an inactive holder so that they do not run.
+        prefabs = Make("Prefabs");
+        prefabs.SetActive(false);
+        var ores = new[] { "Iron", "Iron Medium", "Copper", "Copper Medium", "Gold", "Gold Medium" }.Select(name => Box(name, prefabs, Vector3.zero, new(1, 1, 1))).ToArray();
+        Array.ForEach(ores, ore => ore.tag = "Ore");
+        var chunks = new List<GameObject>();
+        foreach (var side in new[] { -1, 1 })
+        {
+            var chunk = Make(side < 0 ? "Chunk Left" : "Chunk Right", prefabs);
+            Box("Platform", chunk, new(side - 4, -5, 0), new(10, 1, 1)).layer = LayerMask.NameToLayer("Platform");
+            var points = Enumerable.Range(0, 8).Select(i => Make("Ore Spawn Point", chunk, new(i - 7, i % 3 - 3, 0))).ToArray();
+            Set(chunk.AddComponent<OreSpawner>(), ("spawnPoints", points), ("oresToSpawn", ores));
+            chunks.Add(chunk);
+        }
+
+        player = Box("Player", null, new(0, 1, 0), new(1, 2, 1));
+        player.tag = "Player";
+        model = Make("Model", player);
+        carriedSack = Make("Carried Sack", player, new(0, 0, -0.5f));
+        carriedSack.SetActive(false);
+        var sackRenderer = carriedSack.AddComponent<MeshRenderer>();
+        sackRenderer.material = new Material { color = new Color(0.8f, 0.6f, 0.4f, 1) };
+        var balloonMid = Make("Balloon Mid", player, new(0, 3, 0));
+        for (int i = 0; i < 3; i++)
+        {
+            balloons.Add(Make("Balloon " + (i + 1), player, new(i - 1, 4, 0)));
+        }
+        foreach (var balloon in balloons.Append(balloonMid))
+        {
+            var line = Make("String", player);
+            Set(line.AddComponent<DrawBalloonStrings>(), ("lineRenderer", line.AddComponent<LineRenderer>()), ("startPos", model.transform), ("endPos", balloon.transform));
+            strings.Add(line);
+        }
+        var body = player.AddComponent<Rigidbody>();
+        var controller = player.AddComponent<PlayerController>();
+        Set(controller, ("player_rb", body), ("player_animator", model.AddComponent<Animator>()), ("playerPrefab", model),
+            ("moveForce", 750f), ("angularDamping", 0.05f), ("groundRayLength", 1.1f), ("sfxPlayer", sfx),
+            ("sfxList", new[] { Clip("Footstep 1", 0.1f), Clip("Footstep 2", 0.1f) }), ("pickUpSFX", Clip("Pick Up", 0.1f)),
+            ("wealthValueText", wealthText), ("depthValueText", depthText), ("pickableSack", sack), ("sackPrefab", carriedSack));
+        Set(player.AddComponent<BalloonTracker>(), ("balloonMid", balloonMid), ("balloons", balloons.ToList()), ("player", controller),
+            ("gameOverPanel", gameOverPanel), ("bgMusic", music), ("sfxPlayer", sfx), ("popSFX", Clip("Pop", 0.1f)));
+        Set(player.AddComponent<WealthTracker>(), ("wealthValueText", wealthText), ("sackRenderer", sackRenderer), ("sfxPlayer", sfx),
+            ("sfxList", new[] { Clip("Ore Clink", 0.1f) }), ("sackPrefab", carriedSack));
+        Set(player.AddComponent<ChunkController>(), ("chunkList", chunks));
+        Set(player.AddComponent<DepthTracker>(), ("depthValueText", depthText));
+    }
+
+    /// <summary>Plays one line's frames and tells what they did, or why the line is skipped.</summary>
+    public string Play(string line)
+    {
+        var words = new Queue<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        var held = new List<string>();
+        var contacts = new List<Action>();
+        var position = player.transform.position;
+        int frames = 1;
+        while (words.TryDequeue(out var word))
+        {
+            var argument = word is "y" or "ore" or "wait" ? words.TryDequeue(out var next) ? next : "" : null;
+            var isNumber = float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var number);
+            switch (word)
+            {
+                case "a" or "d" or "e" or "c":
+                    held.Add(word);
+                    break;
+                case "y" when isNumber:
+                    position.y = number;
+                    break;
+                case "land":
+                    var platform = Engine.objects.Where(o => o.activeInHierarchy && (LayerMask.GetMask("Platform", "Platform - Intro") & 1 << o.layer) != 0)
+                        .Select(o => (o, top: o.transform.position.y + o.GetComponent<BoxCollider>().size.y / 2))
+                        .Where(p => p.top <= position.y).OrderByDescending(p => p.top).FirstOrDefault();
+                    if (platform.o == null)
+                    {
+                        return "no platform below";
+                    }
+                    position.y = platform.top + player.GetComponent<BoxCollider>().size.y / 2;
+                    contacts.Add(() => player.SendMessage("OnCollisionEnter", new Collision(platform.o)));
+                    break;
+                case "sack":
+                    contacts.Add(() => Touch("OnTriggerEnter", sack));
+                    break;
+                case "ore" when argument != "":
+                    var ore = Engine.objects.FirstOrDefault(o => o.activeInHierarchy && o.CompareTag("Ore") && o.name.StartsWith(argument));
+                    if (ore == null)
+                    {
+                        return $"no ore {argument}";
+                    }
+                    contacts.Add(() => Touch("OnTriggerEnter", ore));
+                    break;
+                case "sign" or "leave":
+                    contacts.Add(() => Touch(word == "sign" ? "OnTriggerEnter" : "OnTriggerExit", signpost));
+                    break;
+                case "pcg":
+                    contacts.Add(() => Touch("OnTriggerEnter", trigger));
+                    break;
+                case "wait" when isNumber && number > 0:
+                    frames = (int)Math.Round(number / Time.deltaTime);
+                    break;
+                default:
+                    return $"unknown: {word} {argument}".TrimEnd();
+            }
+        }
+
+        var before = Engine.objects.Where(o => o.transform.parent == null).ToList();
+        var scene = SceneManager.GetActiveScene().name;
+        player.transform.position = position;
+        contacts.ForEach(contact => contact());
+        for (int frame = 0; frame < frames; frame++)
+        {
+            InputSystem.actions.FindAction("MoveLeftAndRight").Set(frame > 0 ? 0 : held.Contains("d") ? 1 : held.Contains("a") ? -1 : 0);
+            InputSystem.actions.FindAction("PickUp").Set(frame == 0 && held.Contains("e") ? 1 : 0);
+            InputSystem.actions.FindAction("Continue").Set(frame == 0 && held.Contains("c") ? 1 : 0);
+            Engine.Frame();
+            // The game-over panel's animation fades its prompt in over one second.
+            if (gameOverPanel.activeInHierarchy)
+            {
+                prompt.alpha = Mathf.Clamp(prompt.alpha + Time.deltaTime, 0, 1);
+            }
+        }
+        return Status(before, scene);
+    }
+
+    string Status(List<GameObject> before, string scene)
+    {
+        var animator = model.GetComponent<Animator>();
+        var facing = model.transform.rotation.eulerAngles.y;
+        var status = $"pos {player.transform.position} force {player.GetComponent<Rigidbody>().GetAccumulatedForce()}" +
+            $" running {animator.GetBool("isRunning")} onAir {animator.GetBool("isOnAir")}" +
+            $" facing {(facing is < 1 or > 359 ? "front" : facing > 180 ? "right" : "left")}" +
+            $" depth {depthText.text} wealth {wealthText.text} balloons {balloons.Count(b => b.activeSelf)} strings {strings.Count(s => s.activeSelf)}" +
+            $" sack {(carriedSack.activeSelf ? "carried" : "no")}";
+        if (infoPanel.activeInHierarchy)
+        {
+            status += $" sign \"{infoText.text}\"";
+        }
+        foreach (var spawned in Engine.objects.Where(o => o.transform.parent == null).Except(before))
+        {
+            status += $" +{spawned.name} {spawned.transform.position}";
+        }
+        foreach (var removed in before.Except(Engine.objects))
+        {
+            status += $" -{removed.name}";
+        }
+        if (gameOverPanel.activeSelf)
+        {
+            status += " GAME OVER";
+        }
+        var loaded = SceneManager.GetActiveScene().name;
+        return loaded != scene ? status + " scene " + loaded : status;
+    }
+
+    /// <summary>A trigger contact reaches the scripts on both sides, as physics would report it.</summary>
+    void Touch(string message, GameObject other)
+    {
+        player.SendMessage(message, other.GetComponent<Collider>());
+        other.SendMessage(message, player.GetComponent<Collider>());
+    }
+
+    static GameObject Make(string name, GameObject parent = null, Vector3 position = default)
+    {
+        var made = new GameObject(name);
+        made.transform.SetParent(parent?.transform, false);
+        made.transform.localPosition = position;
+        return made;
+    }
+
+    static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size)
+    {
+        var made = Make(name, parent, position);
+        made.AddComponent<BoxCollider>().size = size;
+        return made;
+    }
+
+    static TextMeshProUGUI Text(string name, GameObject parent)
+    {
+        var text = Make(name, parent).AddComponent<TextMeshProUGUI>();
+        text.text = "0";
+        return text;
+    }
+
+    static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    /// <summary>Sets serialized fields by name, as Unity's scene loader does.</summary>
+    static void Set(object script, params (string field, object value)[] fields)
+    {
+        foreach (var (field, value) in fields)
+        {
+            script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(script, value);
+        }
+    }
+}
