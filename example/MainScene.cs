@@ -150,13 +150,13 @@ public class MainScene
         var before = Engine.objects.Where(o => o.transform.parent == null).ToList();
         var scene = SceneManager.GetActiveScene().name;
         player.transform.position = position;
-        contacts.ForEach(contact => contact());
         for (int frame = 0; frame < frames; frame++)
         {
             InputSystem.actions.FindAction("MoveLeftAndRight").Set(frame > 0 ? 0 : held.Contains("d") ? 1 : held.Contains("a") ? -1 : 0);
             InputSystem.actions.FindAction("PickUp").Set(frame == 0 && held.Contains("e") ? 1 : 0);
             InputSystem.actions.FindAction("Continue").Set(frame == 0 && held.Contains("c") ? 1 : 0);
-            Engine.Frame();
+            Engine.Frame(() => contacts.ForEach(contact => contact()));
+            contacts.Clear();
             // The game-over panel's animation fades its prompt in over one second.
             if (gameOverPanel.activeInHierarchy)
             {

@@ -29,12 +29,13 @@ public static class Engine
         SceneManager.active = "";
     }
 
-    /// <summary>Start for new scripts, FixedUpdate, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
-    public static void Frame()
+    /// <summary>Start for new scripts, FixedUpdate, the host's physics contacts, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
+    public static void Frame(Action physics)
     {
         objects.SelectMany(o => o.components).OfType<Rigidbody>().ToList().ForEach(body => body.force = Vector3.zero);
         Each("Start", started.Add);
         Each("FixedUpdate", started.Contains);
+        physics();
         Each("Update", started.Contains);
         for (int i = 0; i < invokes.Count; i++)
         {
