@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 
 public class MainScene
 {
-    public readonly GameObject player, model, carriedSack, sack, signpost, infoPanel, gameOverPanel, trigger, prefabs;
+    public readonly GameObject player, model, carriedSack, sack, signpost, infoPanel, gameOverPanel, trigger;
     public readonly List<GameObject> balloons = new(), strings = new();
     public readonly TextMeshProUGUI wealthText, depthText, infoText;
     public readonly CanvasGroup prompt;
@@ -45,7 +45,7 @@ public class MainScene
         trigger.tag = "PCG_Collider";
 
         // The prefabs, kept under an inactive holder so that they do not run.
-        prefabs = Make("Prefabs");
+        var prefabs = Make("Prefabs");
         prefabs.SetActive(false);
         var ores = new[] { "Iron", "Iron Medium", "Copper", "Copper Medium", "Gold", "Gold Medium" }.Select(name => Box(name, prefabs, Vector3.zero, new(1, 1, 1))).ToArray();
         Array.ForEach(ores, ore => ore.tag = "Ore");
@@ -81,21 +81,20 @@ public class MainScene
         var controller = player.AddComponent<PlayerController>();
         Set(controller, ("player_rb", body), ("player_animator", model.AddComponent<Animator>()), ("playerPrefab", model),
             ("moveForce", 750f), ("angularDamping", 0.05f), ("groundRayLength", 1.1f), ("sfxPlayer", sfx),
-            ("sfxList", new[] { Clip("Footstep 1", 0.1f), Clip("Footstep 2", 0.1f) }), ("pickUpSFX", Clip("Pick Up", 0.1f)),
+            ("sfxList", new[] { Clip("Footstep 1"), Clip("Footstep 2") }), ("pickUpSFX", Clip("Pick Up")),
             ("wealthValueText", wealthText), ("depthValueText", depthText), ("pickableSack", sack), ("sackPrefab", carriedSack));
         Set(player.AddComponent<BalloonTracker>(), ("balloonMid", balloonMid), ("balloons", balloons.ToList()), ("player", controller),
-            ("gameOverPanel", gameOverPanel), ("bgMusic", music), ("sfxPlayer", sfx), ("popSFX", Clip("Pop", 0.1f)));
+            ("gameOverPanel", gameOverPanel), ("bgMusic", music), ("sfxPlayer", sfx), ("popSFX", Clip("Pop")));
         Set(player.AddComponent<WealthTracker>(), ("wealthValueText", wealthText), ("sackRenderer", sackRenderer), ("sfxPlayer", sfx),
-            ("sfxList", new[] { Clip("Ore Clink", 0.1f) }), ("sackPrefab", carriedSack));
+            ("sfxList", new[] { Clip("Ore Clink") }), ("sackPrefab", carriedSack));
         Set(player.AddComponent<ChunkController>(), ("chunkList", chunks));
         Set(player.AddComponent<DepthTracker>(), ("depthValueText", depthText));
     }
 
-    /// <summary>Plays one line's frames and tells what they did, or why the line is skipped.</summary>
     public string Play(string line)
     {
         var words = new Queue<string>(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-        var held = new List<string>();
+        var held = new HashSet<string>();
         var contacts = new List<Action>();
         var position = player.transform.position;
         int frames = 1;
@@ -152,11 +151,11 @@ public class MainScene
         player.transform.position = position;
         for (int frame = 0; frame < frames; frame++)
         {
-            InputSystem.actions.FindAction("MoveLeftAndRight").Set(frame > 0 ? 0 : held.Contains("d") ? 1 : held.Contains("a") ? -1 : 0);
-            InputSystem.actions.FindAction("PickUp").Set(frame == 0 && held.Contains("e") ? 1 : 0);
-            InputSystem.actions.FindAction("Continue").Set(frame == 0 && held.Contains("c") ? 1 : 0);
+            InputSystem.actions.FindAction("MoveLeftAndRight").Set(held.Contains("d") ? 1 : held.Contains("a") ? -1 : 0);
+            InputSystem.actions.FindAction("PickUp").Set(held.Contains("e") ? 1 : 0);
+            InputSystem.actions.FindAction("Continue").Set(held.Contains("c") ? 1 : 0);
             Engine.Frame(() => contacts.ForEach(contact => contact()));
-            contacts.Clear();
+            (held, contacts) = (new(), new());
             // The game-over panel's animation fades its prompt in over one second.
             if (gameOverPanel.activeInHierarchy)
             {
@@ -169,6 +168,7 @@ public class MainScene
     string Status(List<GameObject> before, string scene)
     {
         var animator = model.GetComponent<Animator>();
+        var roots = Engine.objects.Where(o => o.transform.parent == null);
         var facing = model.transform.rotation.eulerAngles.y;
         var status = $"pos {player.transform.position} force {player.GetComponent<Rigidbody>().GetAccumulatedForce()}" +
             $" running {animator.GetBool("isRunning")} onAir {animator.GetBool("isOnAir")}" +
@@ -179,7 +179,7 @@ public class MainScene
         {
             status += $" sign \"{infoText.text}\"";
         }
-        foreach (var spawned in Engine.objects.Where(o => o.transform.parent == null).Except(before))
+        foreach (var spawned in roots.Except(before))
         {
             status += $" +{spawned.name} {spawned.transform.position}";
         }
@@ -224,7 +224,7 @@ public class MainScene
         return text;
     }
 
-    static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+    static AudioClip Clip(string name, float seconds = 0.1f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
     /// <summary>Sets serialized fields by name, as Unity's scene loader does.</summary>
     static void Set(object script, params (string field, object value)[] fields)

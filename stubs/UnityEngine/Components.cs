@@ -74,7 +74,6 @@ public struct LayerMask
 {
     static readonly List<string> layers = new List<string> { "Default" };
 
-    /// <summary>A layer's number is given when its name is first asked for.</summary>
     public static int NameToLayer(string layerName)
     {
         if (!layers.Contains(layerName))
@@ -128,7 +127,7 @@ public class AudioSource : Behaviour
 
 public class LineRenderer : Component
 {
-    Vector3[] positions = new Vector3[0];
+    Vector3[] positions = [];
 
     public int positionCount
     {
@@ -160,7 +159,6 @@ public class Texture2D : Object
 {
 }
 
-[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 public class HeaderAttribute : Attribute
 {
     public HeaderAttribute(string header)
@@ -168,7 +166,6 @@ public class HeaderAttribute : Attribute
     }
 }
 
-[AttributeUsage(AttributeTargets.Field)]
 public class SerializeField : Attribute
 {
 }

@@ -9,7 +9,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
-/// <summary>The host's side: every GameObject of the scene, and one frame at a time.</summary>
 public static class Engine
 {
     public static readonly List<GameObject> objects = new();
@@ -69,7 +68,6 @@ public static class Engine
 
 public static class Time
 {
-    public static float time => (float)Engine.now;
     public static float deltaTime => 0.02f;
 }
 
@@ -143,14 +141,9 @@ public class Object
         if (obj is GameObject gameObject)
         {
             gameObject.transform.SetParent(null, true);
-            Remove(gameObject);
+            Engine.objects.Remove(gameObject);
+            gameObject.transform.children.ToList().ForEach(child => Destroy(child.gameObject));
         }
-    }
-
-    static void Remove(GameObject gameObject)
-    {
-        Engine.objects.Remove(gameObject);
-        gameObject.transform.children.ForEach(child => Remove(child.gameObject));
     }
 }
 

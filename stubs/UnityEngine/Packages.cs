@@ -12,7 +12,6 @@ namespace UnityEngine.InputSystem
     {
         readonly Dictionary<string, InputAction> found = new();
 
-        /// <summary>The action of that name, made when first asked for.</summary>
         public InputAction FindAction(string actionNameOrId) =>
             found.TryGetValue(actionNameOrId, out var action) ? action : found[actionNameOrId] = new InputAction();
     }
