@@ -224,7 +224,7 @@ public class MainScene
         return text;
     }
 
-    static AudioClip Clip(string name, float seconds = 0.1f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+    static AudioClip Clip(string name, float seconds = 0.02f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 
     /// <summary>Sets serialized fields by name, as Unity's scene loader does.</summary>
     static void Set(object script, params (string field, object value)[] fields)

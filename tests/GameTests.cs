@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The jobs of shared/DESIGN.md, each through the example's scene, with the rules they rest on.
+// The jobs of shared/DESIGN.md through the example's scene, each with the rules it rests on.
 public class GameTests
 {
     readonly MainScene scene = new();
@@ -13,7 +13,7 @@ public class GameTests
     bool Animation(string name) => scene.model.GetComponent<Animator>().GetBool(name);
     int Balloons => scene.balloons.Count(balloon => balloon.activeSelf);
 
-    GameObject Ore(string name) => Object.Instantiate(Engine.objects.First(o => o.name == name), Vector3.zero, Quaternion.identity);
+    void Ore(string name) => Object.Instantiate(Engine.objects.First(o => o.name == name), Vector3.zero, Quaternion.identity);
 
     void Land(int times)
     {
@@ -25,7 +25,7 @@ public class GameTests
     }
 
     [Fact]
-    public void WalkPushesHarderOnTheGroundAndFacesTheWay()
+    public void Walk()
     {
         scene.Play("d");
         Assert.Equal((750f, true, false, 300), (Force.x, Animation("isRunning"), Animation("isOnAir"), Facing));
@@ -37,7 +37,7 @@ public class GameTests
     }
 
     [Fact]
-    public void WeightPullsDownByWealthAndPoppedBalloons()
+    public void WeightIsWealthAndPopsAndStaysWhenTheTextIsNoNumber()
     {
         scene.wealthText.text = "200";
         Land(1);
@@ -50,7 +50,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SackIsPickedUp()
+    public void Sack()
     {
         scene.Play("sack");
         scene.Play("e");
@@ -58,12 +58,12 @@ public class GameTests
     }
 
     [Fact]
-    public void OresAddTheirValueAndGrowTheSack()
+    public void Ores()
     {
-        var gold = Ore("Gold");
+        Ore("Gold");
         scene.Play("ore Gold");
         Assert.Equal("120", scene.wealthText.text);
-        Assert.DoesNotContain(gold, Engine.objects);
+        Assert.DoesNotContain(Engine.objects, o => o.name == "Gold(Clone)");
         Assert.Equal(2, scene.carriedSack.transform.localScale.x);
     }
 
@@ -78,8 +78,10 @@ public class GameTests
     }
 
     [Fact]
-    public void LandingsPopBalloonsUntilGameOver()
+    public void BalloonsPopOnPlatformsNotOnTheIntroUntilGameOver()
     {
+        scene.Play("land");
+        Assert.Equal(3, Balloons);
         Land(1);
         Assert.Equal(2, Balloons);
         Land(3);
@@ -87,14 +89,7 @@ public class GameTests
     }
 
     [Fact]
-    public void LandingOnTheIntroPlatformPopsNothing()
-    {
-        scene.Play("land");
-        Assert.Equal(3, Balloons);
-    }
-
-    [Fact]
-    public void StringsRunToTheirBalloonsAndGoWithThem()
+    public void Strings()
     {
         scene.Play("");
         Assert.Equal(scene.balloons[0].transform.position, scene.strings[0].GetComponent<LineRenderer>().GetPosition(1));
@@ -103,24 +98,17 @@ public class GameTests
     }
 
     [Fact]
-    public void DepthShowsTheRoundedDistanceBelowZero()
+    public void DepthIsZeroAboveAndRefreshesOnceASecond()
     {
+        scene.Play("y 5");
         scene.Play("y -37.6");
+        Assert.Equal("0", scene.depthText.text);
+        scene.Play("wait 1");
         Assert.Equal("38", scene.depthText.text);
     }
 
     [Fact]
-    public void DepthIsZeroAboveZeroAndRefreshesOnceASecond()
-    {
-        scene.Play("y 5");
-        scene.Play("y -10");
-        Assert.Equal("0", scene.depthText.text);
-        scene.Play("wait 1");
-        Assert.Equal("10", scene.depthText.text);
-    }
-
-    [Fact]
-    public void ChunksSpawnTwelveApart()
+    public void Chunks()
     {
         scene.Play("pcg");
         scene.Play("pcg");
@@ -129,7 +117,7 @@ public class GameTests
     }
 
     [Fact]
-    public void OresSpawnOnDistinctPointsOfTheirOwnChunk()
+    public void OreSpawning()
     {
         scene.Play("pcg");
         scene.Play("");
@@ -141,18 +129,13 @@ public class GameTests
     }
 
     [Fact]
-    public void SignpostShowsItsTextWhileThePlayerIsIn()
+    public void SignpostShowsItsTextToThePlayerOnly()
     {
+        scene.signpost.SendMessage("OnTriggerEnter", scene.sack.GetComponent<Collider>());
+        Assert.False(scene.infoPanel.activeSelf);
         scene.Play("sign");
         Assert.Equal((true, "Every landing pops a balloon."), (scene.infoPanel.activeSelf, scene.infoText.text));
         scene.Play("leave");
-        Assert.False(scene.infoPanel.activeSelf);
-    }
-
-    [Fact]
-    public void SignpostStaysShutForOthers()
-    {
-        scene.signpost.SendMessage("OnTriggerEnter", scene.sack.GetComponent<Collider>());
         Assert.False(scene.infoPanel.activeSelf);
     }
 

@@ -83,12 +83,9 @@ public class Object
         var copy = Copy(source, null, map);
         foreach (var component in map.Values.OfType<Component>().Where(c => c is not Transform))
         {
-            for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
+            foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    field.SetValue(component, Remap(field.GetValue(component), map));
-                }
+                field.SetValue(component, Remap(field.GetValue(component), map));
             }
         }
         copy.name = source.name + "(Clone)";
