@@ -28,49 +28,41 @@ public class MainScene
         var canvas = Make("Canvas");
         wealthText = Text("Wealth Value", canvas);
         depthText = Text("Depth Value", canvas);
-        infoPanel = Make("Info Panel", canvas);
-        infoPanel.SetActive(false);
+        infoPanel = Make("Info Panel", canvas, active: false);
         infoText = Text("Info Text", infoPanel);
-        gameOverPanel = Make("Game Over Panel", canvas);
-        gameOverPanel.SetActive(false);
+        gameOverPanel = Make("Game Over Panel", canvas, active: false);
         prompt = Make("Continue Text", gameOverPanel).AddComponent<CanvasGroup>();
         prompt.alpha = 0;
         Set(Make("Application Manager").AddComponent<ApplicationManager>(), ("continueTextGameOver", prompt));
 
-        Box("Intro Platform", null, new(0, -0.5f, 0), new(10, 1, 1)).layer = LayerMask.NameToLayer("Platform - Intro");
-        sack = Box("Sack", null, new(2, 0.5f, 0), new(1, 1, 1));
-        signpost = Box("Signpost", null, new(-3, 1, 0), new(1, 2, 1));
+        Box("Intro Platform", null, new(0, -0.5f, 0), 10).layer = LayerMask.NameToLayer("Platform - Intro");
+        sack = Box("Sack", null, new(2, 0.5f, 0));
+        signpost = Box("Signpost", null, new(-3, 1, 0), 1, 2);
         Set(signpost.AddComponent<SignpostController>(), ("infoPanel", infoPanel), ("infoText", infoText), ("info", "Every landing pops a balloon."));
-        trigger = Box("PCG Trigger", null, new(0, -6, 0), new(10, 1, 1));
+        trigger = Box("PCG Trigger", null, new(0, -6, 0), 10);
         trigger.tag = "PCG_Collider";
 
         // The prefabs, kept under an inactive holder so that they do not run.
-        var prefabs = Make("Prefabs");
-        prefabs.SetActive(false);
-        var ores = new[] { "Iron", "Iron Medium", "Copper", "Copper Medium", "Gold", "Gold Medium" }.Select(name => Box(name, prefabs, Vector3.zero, new(1, 1, 1))).ToArray();
+        var prefabs = Make("Prefabs", active: false);
+        var ores = new[] { "Iron", "Iron Medium", "Copper", "Copper Medium", "Gold", "Gold Medium" }.Select(name => Box(name, prefabs, Vector3.zero)).ToArray();
         Array.ForEach(ores, ore => ore.tag = "Ore");
-        var chunks = new List<GameObject>();
-        foreach (var side in new[] { -1, 1 })
+        var chunks = new[] { -1, 1 }.Select(side =>
         {
             var chunk = Make(side < 0 ? "Chunk Left" : "Chunk Right", prefabs);
-            Box("Platform", chunk, new(side - 4, -5, 0), new(10, 1, 1)).layer = LayerMask.NameToLayer("Platform");
+            Box("Platform", chunk, new(side - 4, -5, 0), 10).layer = LayerMask.NameToLayer("Platform");
             var points = Enumerable.Range(0, 8).Select(i => Make("Ore Spawn Point", chunk, new(i - 7, i % 3 - 3, 0))).ToArray();
             Set(chunk.AddComponent<OreSpawner>(), ("spawnPoints", points), ("oresToSpawn", ores));
-            chunks.Add(chunk);
-        }
+            return chunk;
+        }).ToList();
 
-        player = Box("Player", null, new(0, 1, 0), new(1, 2, 1));
+        player = Box("Player", null, new(0, 1, 0), 1, 2);
         player.tag = "Player";
         model = Make("Model", player);
-        carriedSack = Make("Carried Sack", player, new(0, 0, -0.5f));
-        carriedSack.SetActive(false);
+        carriedSack = Make("Carried Sack", player, new(0, 0, -0.5f), false);
         var sackRenderer = carriedSack.AddComponent<MeshRenderer>();
         sackRenderer.material = new Material { color = new Color(0.8f, 0.6f, 0.4f, 1) };
         var balloonMid = Make("Balloon Mid", player, new(0, 3, 0));
-        for (int i = 0; i < 3; i++)
-        {
-            balloons.Add(Make("Balloon " + (i + 1), player, new(i - 1, 4, 0)));
-        }
+        balloons.AddRange(Enumerable.Range(0, 3).Select(i => Make("Balloon " + (i + 1), player, new(i - 1, 4, 0))));
         foreach (var balloon in balloons.Append(balloonMid))
         {
             var line = Make("String", player);
@@ -202,18 +194,19 @@ public class MainScene
         other.SendMessage(message, player.GetComponent<Collider>());
     }
 
-    static GameObject Make(string name, GameObject parent = null, Vector3 position = default)
+    static GameObject Make(string name, GameObject parent = null, Vector3 position = default, bool active = true)
     {
         var made = new GameObject(name);
         made.transform.SetParent(parent?.transform, false);
         made.transform.localPosition = position;
+        made.SetActive(active);
         return made;
     }
 
-    static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size)
+    static GameObject Box(string name, GameObject parent, Vector3 position, float width = 1, float height = 1)
     {
         var made = Make(name, parent, position);
-        made.AddComponent<BoxCollider>().size = size;
+        made.AddComponent<BoxCollider>().size = new(width, height, 1);
         return made;
     }
 
