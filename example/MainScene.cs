@@ -187,7 +187,6 @@ public class MainScene
         return loaded != scene ? status + " scene " + loaded : status;
     }
 
-    /// <summary>A trigger contact reaches the scripts on both sides, as physics would report it.</summary>
     void Touch(string message, GameObject other)
     {
         player.SendMessage(message, other.GetComponent<Collider>());

@@ -27,7 +27,6 @@ public enum RigidbodyConstraints
     FreezeRotationZ = 64
 }
 
-/// <summary>No simulation: it only adds up the forces given in a step.</summary>
 public class Rigidbody : Component
 {
     internal Vector3 force;
@@ -41,7 +40,6 @@ public class Rigidbody : Component
 
 public static class Physics
 {
-    /// <summary>Hits the box of an active BoxCollider on a layer of the mask within the distance.</summary>
     public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
     {
         var boxes = Engine.objects.Where(o => o.activeInHierarchy && (layerMask & 1 << o.layer) != 0)

@@ -132,7 +132,6 @@ public class Object
         return copy;
     }
 
-    /// <summary>Takes a GameObject and its children out of the scene.</summary>
     public static void Destroy(Object obj)
     {
         if (obj is GameObject gameObject)
@@ -178,7 +177,6 @@ public class GameObject : Object
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-    /// <summary>Calls the method of that name, private too, on every script of this object.</summary>
     public void SendMessage(string methodName, object value) =>
         components.OfType<MonoBehaviour>().ToList().ForEach(behaviour => Engine.Call(behaviour, methodName, value));
 }
@@ -201,7 +199,6 @@ public class MonoBehaviour : Behaviour
         Engine.invokes.Add((this, methodName, Engine.now + time, repeatRate));
 }
 
-/// <summary>Position adds the parent's position; rotation multiplies the parent's rotation.</summary>
 public class Transform : Component
 {
     internal readonly List<Transform> children = new();

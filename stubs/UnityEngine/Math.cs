@@ -88,7 +88,6 @@ public static class Random
 
     public static void InitState(int seed) => generator = new System.Random(seed);
 
-    /// <summary>The max is left out; min when the range is empty.</summary>
     public static int Range(int minInclusive, int maxExclusive) =>
         maxExclusive <= minInclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
 

@@ -16,7 +16,6 @@ namespace UnityEngine.InputSystem
             found.TryGetValue(actionNameOrId, out var action) ? action : found[actionNameOrId] = new InputAction();
     }
 
-    /// <summary>Its value is what the host's keys set for the frame.</summary>
     public class InputAction
     {
         float value;
@@ -45,9 +44,9 @@ namespace UnityEngine.SceneManagement
     }
 }
 
+// WealthTracker names this namespace; nothing in it is called.
 namespace UnityEngine.Rendering
 {
-    /// <summary>WealthTracker names this namespace; nothing here is called.</summary>
     public enum ShadowCastingMode
     {
         Off,
