@@ -1,5 +1,4 @@
-// The console host, Unity's part: the game's Main scene built in code, as the scene loader
-// would, and the typed words turned into input and the contacts that physics would report.
+// The console host, Unity's part: the Main scene built in code; typed words become input and contacts.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,7 +92,7 @@ public class MainScene
         while (words.TryDequeue(out var word))
         {
             var argument = word is "y" or "ore" or "wait" ? words.TryDequeue(out var next) ? next : "" : null;
-            var isNumber = float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var number);
+            var isNumber = float.TryParse(argument, CultureInfo.InvariantCulture, out var number);
             switch (word)
             {
                 case "a" or "d" or "e" or "c":

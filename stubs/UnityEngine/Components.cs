@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: physics, sound, rendering and UI components, with no engine behind them.
+// Plain stand-in for the Unity engine: its components, with no physics or rendering behind them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -28,7 +28,7 @@ public static class Engine
         SceneManager.active = "";
     }
 
-    /// <summary>Start for new scripts, FixedUpdate, the host's physics contacts, Update, due InvokeRepeating calls; then 0.02 s pass.</summary>
+    /// <summary>Start once, FixedUpdate, the host's contacts, Update, due invokes; then 0.02 s pass.</summary>
     public static void Frame(Action physics)
     {
         objects.SelectMany(o => o.components).OfType<Rigidbody>().ToList().ForEach(body => body.force = Vector3.zero);
