@@ -58,23 +58,18 @@ public class GameTests
     }
 
     [Fact]
-    public void Ores()
+    public void OresAddTheirValueMediumTheLowerAndOthersNothing()
     {
         Ore("Gold");
         scene.Play("ore Gold");
         Assert.Equal("120", scene.wealthText.text);
         Assert.DoesNotContain(Engine.objects, o => o.name == "Gold(Clone)");
         Assert.Equal(2, scene.carriedSack.transform.localScale.x);
-    }
-
-    [Fact]
-    public void MediumOresAddTheLowerValueAndOthersNothing()
-    {
         Ore("Copper Medium");
         scene.Play("ore Copper");
         new GameObject("Rock") { tag = "Ore" }.AddComponent<BoxCollider>();
         scene.Play("ore Rock");
-        Assert.Equal("60", scene.wealthText.text);
+        Assert.Equal("180", scene.wealthText.text);
     }
 
     [Fact]
