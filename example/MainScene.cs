@@ -112,9 +112,6 @@ public class MainScene
                     position.y = platform.top + player.GetComponent<BoxCollider>().size.y / 2;
                     contacts.Add(() => player.SendMessage("OnCollisionEnter", new Collision(platform.o)));
                     break;
-                case "sack":
-                    contacts.Add(() => Touch("OnTriggerEnter", sack));
-                    break;
                 case "ore" when argument != "":
                     var ore = Engine.objects.FirstOrDefault(o => o.activeInHierarchy && o.CompareTag("Ore") && o.name.StartsWith(argument));
                     if (ore == null)
@@ -123,11 +120,12 @@ public class MainScene
                     }
                     contacts.Add(() => Touch("OnTriggerEnter", ore));
                     break;
-                case "sign" or "leave":
-                    contacts.Add(() => Touch(word == "sign" ? "OnTriggerEnter" : "OnTriggerExit", signpost));
+                case "sack" or "sign" or "pcg":
+                    var touched = word == "sack" ? sack : word == "sign" ? signpost : trigger;
+                    contacts.Add(() => Touch("OnTriggerEnter", touched));
                     break;
-                case "pcg":
-                    contacts.Add(() => Touch("OnTriggerEnter", trigger));
+                case "leave":
+                    contacts.Add(() => Touch("OnTriggerExit", signpost));
                     break;
                 case "wait" when isNumber && number > 0:
                     frames = (int)Math.Round(number / Time.deltaTime);
@@ -159,7 +157,6 @@ public class MainScene
     string Status(List<GameObject> before, string scene)
     {
         var animator = model.GetComponent<Animator>();
-        var roots = Engine.objects.Where(o => o.transform.parent == null);
         var facing = model.transform.rotation.eulerAngles.y;
         var status = $"pos {player.transform.position} force {player.GetComponent<Rigidbody>().GetAccumulatedForce()}" +
             $" running {animator.GetBool("isRunning")} onAir {animator.GetBool("isOnAir")}" +
@@ -170,7 +167,7 @@ public class MainScene
         {
             status += $" sign \"{infoText.text}\"";
         }
-        foreach (var spawned in roots.Except(before))
+        foreach (var spawned in Engine.objects.Where(o => o.transform.parent == null).Except(before))
         {
             status += $" +{spawned.name} {spawned.transform.position}";
         }
@@ -183,7 +180,7 @@ public class MainScene
             status += " GAME OVER";
         }
         var loaded = SceneManager.GetActiveScene().name;
-        return loaded != scene ? status + " scene " + loaded : status;
+        return status + (loaded != scene ? " scene " + loaded : "");
     }
 
     void Touch(string message, GameObject other)

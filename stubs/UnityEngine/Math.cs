@@ -1,6 +1,5 @@
 // Plain stand-in for the Unity engine: vectors, rotations, colours and random numbers.
 using System;
-using System.Globalization;
 using Numerics = System.Numerics;
 
 namespace UnityEngine;
@@ -22,7 +21,7 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
 
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+    public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
 }
 
 /// <summary>Unity's Euler order (z, then x, then y), in degrees, over System.Numerics.</summary>
