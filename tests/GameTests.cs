@@ -115,7 +115,6 @@ public class GameTests
     public void OreSpawning()
     {
         scene.Play("pcg");
-        scene.Play("");
         var points = Engine.objects.Where(o => o.activeInHierarchy && o.name == "Ore Spawn Point").Select(o => o.transform.position);
         var ores = Engine.objects.Where(o => o.activeInHierarchy && o.CompareTag("Ore")).Select(o => o.transform.position).ToList();
         Assert.NotEmpty(ores);

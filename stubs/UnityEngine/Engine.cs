@@ -28,13 +28,14 @@ public static class Engine
         SceneManager.active = "";
     }
 
-    /// <summary>Start once, FixedUpdate, the host's contacts, Update, due invokes; then 0.02 s pass.</summary>
+    /// <summary>Start for new scripts, FixedUpdate, the host's contacts, Update (after Start), due invokes; 0.02 s pass.</summary>
     public static void Frame(Action physics)
     {
         objects.SelectMany(o => o.components).OfType<Rigidbody>().ToList().ForEach(body => body.force = Vector3.zero);
         Each("Start", started.Add);
         Each("FixedUpdate", started.Contains);
         physics();
+        Each("Start", started.Add);
         Each("Update", started.Contains);
         for (int i = 0; i < invokes.Count; i++)
         {
