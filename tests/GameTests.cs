@@ -27,6 +27,7 @@ public class GameTests
     [Fact]
     public void Walk()
     {
+        scene.Play("");
         scene.Play("d");
         Assert.Equal((750f, true, false, 300), (Force.x, Animation("isRunning"), Animation("isOnAir"), Facing));
         scene.Play("y -5 a");
@@ -45,7 +46,7 @@ public class GameTests
         scene.Play("");
         Assert.Equal(-11, Force.y);
         scene.wealthText.text = "lots";
-        scene.Play("");
+        scene.Play("wait 0.04");
         Assert.Equal(-11, Force.y);
     }
 
@@ -95,11 +96,11 @@ public class GameTests
     [Fact]
     public void DepthIsZeroAboveAndRefreshesOnceASecond()
     {
-        scene.Play("y 5");
         scene.Play("y -37.6");
-        Assert.Equal("0", scene.depthText.text);
-        scene.Play("wait 1");
+        scene.Play("y 5");
         Assert.Equal("38", scene.depthText.text);
+        scene.Play("wait 1");
+        Assert.Equal("0", scene.depthText.text);
     }
 
     [Fact]
