@@ -68,9 +68,8 @@ public class MainScene
             Set(line.AddComponent<DrawBalloonStrings>(), ("lineRenderer", line.AddComponent<LineRenderer>()), ("startPos", model.transform), ("endPos", balloon.transform));
             strings.Add(line);
         }
-        var body = player.AddComponent<Rigidbody>();
         var controller = player.AddComponent<PlayerController>();
-        Set(controller, ("player_rb", body), ("player_animator", model.AddComponent<Animator>()), ("playerPrefab", model),
+        Set(controller, ("player_rb", player.AddComponent<Rigidbody>()), ("player_animator", model.AddComponent<Animator>()), ("playerPrefab", model),
             ("moveForce", 750f), ("angularDamping", 0.05f), ("groundRayLength", 1.1f), ("sfxPlayer", sfx),
             ("sfxList", new[] { Clip("Footstep 1"), Clip("Footstep 2") }), ("pickUpSFX", Clip("Pick Up")),
             ("wealthValueText", wealthText), ("depthValueText", depthText), ("pickableSack", sack), ("sackPrefab", carriedSack));

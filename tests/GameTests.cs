@@ -53,9 +53,10 @@ public class GameTests
     [Fact]
     public void Sack()
     {
-        scene.Play("sack");
+        var other = new GameObject("Small Sack");
+        scene.player.SendMessage("OnTriggerEnter", other.AddComponent<BoxCollider>());
         scene.Play("e");
-        Assert.Equal((false, true), (scene.sack.activeSelf, scene.carriedSack.activeSelf));
+        Assert.Equal((true, false, true), (scene.sack.activeSelf, other.activeSelf, scene.carriedSack.activeSelf));
     }
 
     [Fact]
@@ -81,7 +82,7 @@ public class GameTests
         Land(1);
         Assert.Equal(2, Balloons);
         Land(3);
-        Assert.Equal((0, true, 110f), (Balloons, scene.gameOverPanel.activeSelf, scene.music.time));
+        Assert.Equal((0, 0, true, 110f), (Balloons, scene.strings.Count(line => line.activeSelf), scene.gameOverPanel.activeSelf, scene.music.time));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public class Collision
 
 public enum RigidbodyConstraints
 {
-    None = 0,
+    None,
     FreezeRotationZ = 64
 }
 
@@ -70,7 +70,7 @@ public static class Physics
 
 public struct LayerMask
 {
-    static readonly List<string> layers = new List<string> { "Default" };
+    static readonly List<string> layers = ["Default"];
 
     public static int NameToLayer(string layerName)
     {
@@ -98,7 +98,7 @@ public class AudioClip : Object
     public float length { get; private set; }
 
     public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-        new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        new() { name = name, length = (float)lengthSamples / frequency };
 }
 
 /// <summary>A clip plays for its length in game time; each play is printed as it starts.</summary>

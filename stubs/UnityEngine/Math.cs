@@ -35,15 +35,15 @@ public struct Quaternion
     public static Quaternion identity => new(Numerics.Quaternion.Identity);
 
     public static Quaternion Euler(float x, float y, float z) =>
-        new Quaternion(Numerics.Quaternion.CreateFromYawPitchRoll(y * Radians, x * Radians, z * Radians));
+        new(Numerics.Quaternion.CreateFromYawPitchRoll(y * Radians, x * Radians, z * Radians));
 
     public static Quaternion AngleAxis(float angle, Vector3 axis) =>
-        new Quaternion(Numerics.Quaternion.CreateFromAxisAngle(new Numerics.Vector3(axis.x, axis.y, axis.z), angle * Radians));
+        new(Numerics.Quaternion.CreateFromAxisAngle(new Numerics.Vector3(axis.x, axis.y, axis.z), angle * Radians));
 
     public static Quaternion Inverse(Quaternion rotation) => new(Numerics.Quaternion.Inverse(rotation.q));
 
     public static Quaternion Lerp(Quaternion a, Quaternion b, float t) =>
-        new Quaternion(Numerics.Quaternion.Lerp(a.q, b.q, Mathf.Clamp(t, 0, 1)));
+        new(Numerics.Quaternion.Lerp(a.q, b.q, Mathf.Clamp(t, 0, 1)));
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
 
@@ -83,9 +83,9 @@ public static class Mathf
 
 public static class Random
 {
-    static System.Random generator = new System.Random();
+    static System.Random generator = new();
 
-    public static void InitState(int seed) => generator = new System.Random(seed);
+    public static void InitState(int seed) => generator = new(seed);
 
     public static int Range(int minInclusive, int maxExclusive) =>
         maxExclusive <= minInclusive ? minInclusive : generator.Next(minInclusive, maxExclusive);
