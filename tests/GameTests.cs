@@ -109,7 +109,7 @@ public class GameTests
     {
         scene.Play("pcg");
         scene.Play("pcg");
-        var chunks = Engine.objects.Where(o => o.name.StartsWith("Chunk") && o.name.EndsWith("(Clone)"));
+        var chunks = Engine.objects.Where(o => o.activeInHierarchy && o.name.StartsWith("Chunk"));
         Assert.Equal(new[] { new Vector3(4, -14, 0), new Vector3(4, -26, 0) }, chunks.Select(chunk => chunk.transform.position));
     }
 

@@ -28,7 +28,7 @@ public static class Engine
         SceneManager.active = "";
     }
 
-    /// <summary>Start for new scripts, FixedUpdate, the host's contacts, Update (after Start), due invokes; 0.02 s pass.</summary>
+    /// <summary>Start for new scripts, FixedUpdate, the host's contacts, Update, due invokes; 0.02 s pass.</summary>
     public static void Frame(Action physics)
     {
         objects.SelectMany(o => o.components).OfType<Rigidbody>().ToList().ForEach(body => body.force = Vector3.zero);
