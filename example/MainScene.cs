@@ -134,7 +134,7 @@ public class MainScene
             }
         }
 
-        var before = Engine.objects.Where(o => o.transform.parent == null).ToList();
+        var before = Roots().ToList();
         var scene = SceneManager.GetActiveScene().name;
         player.transform.position = position;
         for (int frame = 0; frame < frames; frame++)
@@ -166,7 +166,7 @@ public class MainScene
         {
             status += $" sign \"{infoText.text}\"";
         }
-        foreach (var spawned in Engine.objects.Where(o => o.transform.parent == null).Except(before))
+        foreach (var spawned in Roots().Except(before))
         {
             status += $" +{spawned.name} {spawned.transform.position}";
         }
@@ -181,6 +181,8 @@ public class MainScene
         var loaded = SceneManager.GetActiveScene().name;
         return status + (loaded != scene ? " scene " + loaded : "");
     }
+
+    static IEnumerable<GameObject> Roots() => Engine.objects.Where(o => o.transform.parent == null);
 
     void Touch(string message, GameObject other)
     {
