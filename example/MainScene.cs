@@ -76,7 +76,7 @@ public class MainScene
         Set(player.AddComponent<BalloonTracker>(), ("balloonMid", balloonMid), ("balloons", balloons.ToList()), ("player", controller),
             ("gameOverPanel", gameOverPanel), ("bgMusic", music), ("sfxPlayer", sfx), ("popSFX", Clip("Pop")));
         Set(player.AddComponent<WealthTracker>(), ("wealthValueText", wealthText), ("sackRenderer", sackRenderer), ("sfxPlayer", sfx),
-            ("sfxList", new[] { Clip("Ore Clink") }), ("sackPrefab", carriedSack));
+            ("sfxList", new[] { Clip("Ore Clink") }), ("sackSizeMultiplier", 0.005f), ("sackPrefab", carriedSack));
         Set(player.AddComponent<ChunkController>(), ("chunkList", chunks));
         Set(player.AddComponent<DepthTracker>(), ("depthValueText", depthText));
     }

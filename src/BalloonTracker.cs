@@ -26,9 +26,7 @@ public class BalloonTracker : MonoBehaviour
         {
             if (balloons.Count > 0)
             {
-                // The int overload of Random.Range excludes its max, so the last balloon in the
-                // list is never picked while more than one remain.
-                int randomBalloon = UnityEngine.Random.Range(0, balloons.Count - 1);
+                int randomBalloon = UnityEngine.Random.Range(0, balloons.Count);
 
                 balloons[randomBalloon].SetActive(false);
                 balloons.RemoveAt(randomBalloon);
@@ -41,7 +39,7 @@ public class BalloonTracker : MonoBehaviour
                     sfxPlayer.PlayOneShot(popSFX);
                 }
             }
-            else
+            else if (balloonMid.activeSelf)
             {
                 player.currentBalloonCount -= 1;
 

@@ -16,7 +16,7 @@ public class OreSpawner : MonoBehaviour
         List<int> currentIndices = new List<int>();
 
         // spawn ores at random locations, based on the number of spawn points
-        for (int i = 0; i <= numOfOreSpawns; ++i)
+        for (int i = 0; i < numOfOreSpawns; ++i)
         {
             // The float overload casts down and can rarely return exactly Length, which would be
             // out of range.

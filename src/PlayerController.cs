@@ -65,9 +65,9 @@ public class PlayerController : MonoBehaviour
 
     private void Update()
     {
-        // This fires every frame the key is held, and it uses whatever sack the last trigger
-        // stored, or the serialized one if no sack was touched.
-        if (pickUp.ReadValue<float>() > 0.0f)
+        // This fires every frame the key is held while the player is at the sack the last trigger
+        // stored.
+        if (isNearSack && pickUp.ReadValue<float>() > 0.0f)
         {
             // activate the sack that has already been picked-up
             pickableSack.SetActive(false);
@@ -122,8 +122,7 @@ public class PlayerController : MonoBehaviour
             targetRotation = idleRotation * Quaternion.AngleAxis(-rotationAngle, Vector3.up);
             playerPrefab.transform.rotation = targetRotation;
 
-            // The float overload is cast to int, so the last clip is effectively never chosen.
-            int randomSFXIndex = (int)UnityEngine.Random.Range(0.0f, sfxList.Length - 1);
+            int randomSFXIndex = UnityEngine.Random.Range(0, sfxList.Length);
 
             if (!sfxPlayer.isPlaying && grounded)
             {
@@ -140,7 +139,7 @@ public class PlayerController : MonoBehaviour
             targetRotation = idleRotation * Quaternion.AngleAxis(rotationAngle, Vector3.up);
             playerPrefab.transform.rotation = targetRotation;
 
-            int randomSFXIndex = (int)UnityEngine.Random.Range(0.0f, sfxList.Length - 1);
+            int randomSFXIndex = UnityEngine.Random.Range(0, sfxList.Length);
 
             if (!sfxPlayer.isPlaying && grounded)
             {
@@ -187,6 +186,15 @@ public class PlayerController : MonoBehaviour
         if (other.gameObject.name.Contains("Sack"))
         {
             pickableSack = other.gameObject;
+            isNearSack = true;
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject == pickableSack)
+        {
+            isNearSack = false;
         }
     }
 

@@ -19,7 +19,9 @@ public class SignpostController : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        // This closes on any collider leaving, not only the player.
-        infoPanel.SetActive(false);
+        if (other.gameObject.CompareTag("Player"))
+        {
+            infoPanel.SetActive(false);
+        }
     }
 }

@@ -19,18 +19,20 @@ public class WealthTracker : MonoBehaviour
 
     private int accumulatedWealth;
     private Material sackMaterial;
+    private Vector3 initialSackScale;
 
     void Start()
     {
         sackMaterial = sackRenderer.material;
+        initialSackScale = sackPrefab.transform.localScale;
     }
 
     void OnTriggerEnter(Collider other)
     {
         if (other.CompareTag("Ore"))
         {
-            // The cast float Range rarely includes the last clip; an empty sfxList would throw.
-            int randomSFXIndex = (int)UnityEngine.Random.Range(0f, sfxList.Length - 1);
+            // An empty sfxList would throw.
+            int randomSFXIndex = UnityEngine.Random.Range(0, sfxList.Length);
             sfxPlayer.PlayOneShot(sfxList[randomSFXIndex]);
 
             #region Calculating Wealth from Ores
@@ -83,10 +85,10 @@ public class WealthTracker : MonoBehaviour
             Destroy(other.gameObject);
 
             // Adjust the X and Y values of the sack
-            float xScale = Mathf.Clamp(sackPrefab.transform.localScale.x + (accumulatedWealth * sackSizeMultiplier), 0.5f, 2.0f);
-            float yScale = Mathf.Clamp(sackPrefab.transform.localScale.y + (accumulatedWealth * sackSizeMultiplier), 0.5f, 3.0f);
+            float xScale = Mathf.Clamp(initialSackScale.x + (accumulatedWealth * sackSizeMultiplier), 0.5f, 2.0f);
+            float yScale = Mathf.Clamp(initialSackScale.y + (accumulatedWealth * sackSizeMultiplier), 0.5f, 3.0f);
             // Z is based on the X scale, keeping the sack's width and depth equal.
-            float zScale = Mathf.Clamp(sackPrefab.transform.localScale.x + (accumulatedWealth * sackSizeMultiplier), 0.5f, 2.0f);
+            float zScale = Mathf.Clamp(initialSackScale.x + (accumulatedWealth * sackSizeMultiplier), 0.5f, 2.0f);
             sackPrefab.transform.localScale = new Vector3(xScale, yScale, zScale);
 
             // Make the sack's color darker for every time an ore is loaded

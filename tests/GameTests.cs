@@ -53,6 +53,8 @@ public class GameTests
     [Fact]
     public void Sack()
     {
+        scene.Play("e");
+        Assert.False(scene.carriedSack.activeSelf);
         var other = new GameObject("Small Sack");
         scene.player.SendMessage("OnTriggerEnter", other.AddComponent<BoxCollider>());
         scene.Play("e");
@@ -66,9 +68,9 @@ public class GameTests
         scene.Play("ore Gold");
         Assert.Equal("120", scene.wealthText.text);
         Assert.DoesNotContain(Engine.objects, o => o.name == "Gold(Clone)");
-        Assert.Equal(2, scene.carriedSack.transform.localScale.x);
         Ore("Copper Medium");
         scene.Play("ore Copper");
+        Assert.Equal(1.9f, scene.carriedSack.transform.localScale.x, 0.001f);
         new GameObject("Rock") { tag = "Ore" }.AddComponent<BoxCollider>();
         scene.Play("ore Rock");
         Assert.Equal("180", scene.wealthText.text);
