@@ -15,9 +15,9 @@ public class DepthTracker : MonoBehaviour
     {
         // Depth is the distance below y = 0; at or above zero it shows 0. For example, y = -37.6
         // shows 38.
-        if (transform.gameObject.transform.position.y < 0.0f)
+        if (transform.position.y < 0.0f)
         {
-            depthValueText.text = Mathf.RoundToInt(Mathf.Abs(transform.gameObject.transform.position.y)).ToString();
+            depthValueText.text = Mathf.RoundToInt(Mathf.Abs(transform.position.y)).ToString();
         }
         else
         {
