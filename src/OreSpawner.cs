@@ -18,13 +18,11 @@ public class OreSpawner : MonoBehaviour
         // spawn ores at random locations, based on the number of spawn points
         for (int i = 0; i < numOfOreSpawns; ++i)
         {
-            // The float overload casts down and can rarely return exactly Length, which would be
-            // out of range.
-            int randomIndex = (int)UnityEngine.Random.Range(0, spawnPoints.Length);
+            int randomIndex = UnityEngine.Random.Range(0, spawnPoints.Length);
 
             if (!currentIndices.Contains(randomIndex))
             {
-                GameObject incomingOre = Instantiate(oresToSpawn[(int)UnityEngine.Random.Range(0, oresToSpawn.Length)], spawnPoints[randomIndex].transform.position, Quaternion.identity);
+                GameObject incomingOre = Instantiate(oresToSpawn[UnityEngine.Random.Range(0, oresToSpawn.Length)], spawnPoints[randomIndex].transform.position, Quaternion.identity);
                 
                 // set random scale size
                 incomingOre.transform.localScale = new Vector3(UnityEngine.Random.Range(2.5f, 3.5f), UnityEngine.Random.Range(2.5f, 3.5f), UnityEngine.Random.Range(2.5f, 3.5f));
