@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The jobs of shared/DESIGN.md through the example's scene, each with the rules it rests on.
+// The game's jobs through the example's scene, each with the rules it rests on.
 public class GameTests
 {
     readonly MainScene scene = new();
